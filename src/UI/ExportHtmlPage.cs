@@ -1,0 +1,173 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using System.Text;
+
+namespace HouseClient.WebInfoExtracter.UI
+{
+    public class ExportHtmlPage
+    {
+        public static Action<SpiderType> ExportItemOverHandler;
+
+        private static int GetSpiderTypeCount(SpiderType type, Dictionary<SpiderType, ExportProcess> dic)
+        {
+            int num = 0;
+
+            if (dic != null && dic.ContainsKey(type))
+            {
+                num = dic[type].RemindHouseInfoList.Count;
+            }
+
+            return num;
+        }
+
+        private static string HtmlText(object value)
+        {
+            return WebUtility.HtmlEncode(Convert.ToString(value));
+        }
+
+        private static string GetDataHtml(SpiderType type, Dictionary<SpiderType, ExportProcess> dic)
+        {
+            StringBuilder html = new StringBuilder();
+            if (dic != null && dic.ContainsKey(type))
+            {
+                foreach (RemindHouseInfo pageData in dic[type].RemindHouseInfoList)
+                {
+                    pageData.CreateKeywordEx(string.Empty);
+
+                    html.Append("   <hr />");
+                    html.Append("   <table id=\"Table_" + HtmlText(pageData.HouseId) + "\" title=\"点击链接查看房源\" onmouseover=\"this.style.backgroundColor='#d2ffa6'\" onmouseout=\"this.style.backgroundColor=''\" cellspacing=\"0\" cellpadding=\"0\" url=\"" + HtmlText(pageData.PageURL) + "\" style=\"width: 950px;font-size: 12px;\">");
+                    html.Append("       <tr>");
+                    html.Append("           <td style=\"width: 340px;\">");
+                    html.Append("               <span name=\"Title\" href=\"" + HtmlText(pageData.PageURL) + "\" houseId=\"" + HtmlText(pageData.HouseId) + "\" class=\"title\">" + pageData.KeywordEx.TitleHTML + "</span>");
+                    html.Append("           </td>");
+                    html.Append("           <td style=\"width: 160px;\">");
+                    html.Append("               " + pageData.KeywordEx.HouseInfoHTML);
+                    html.Append("           </td>");
+                    html.Append("           <td style=\"width: 260px;\">");
+					html.Append("               " + pageData.KeywordEx.AddressHTML);
+                    html.Append("           </td>");
+                    html.Append("           <td style=\"width: 105px;\">");
+                    html.Append("               " + HtmlText(pageData.PublishTime));
+                    html.Append("           </td>");
+                    html.Append("           <td>");
+                    html.Append("               <font color=\"Gray\">" + HtmlText(pageData.SpiderWebsite.WebsiteName) + "</font>");
+                    html.Append("           </td>");
+                    html.Append("       </tr>");
+                    html.Append("       <tr>");
+                    html.Append("           <td colspan=\"5\">");
+                    if (!string.IsNullOrEmpty(pageData.ContacterTelNOImgUrl))
+                    {
+                        html.AppendFormat("电话:<img src=\"{0}\" width=\"145\" height=\"18\" style=\"margin-top: 5px;\"/>", HtmlText(pageData.ContacterTelNOImgUrl));
+                        html.AppendFormat("&nbsp;联系人: {0}", HtmlText(pageData.Contacter));
+                    }
+                    else if (!string.IsNullOrEmpty(pageData.ContacterTelNO))
+                    {
+                        html.AppendFormat("电话:<font style=\"font-size: 20px;color:red;\">{0}</font>", HtmlText(pageData.ContacterTelNO));
+                        html.AppendFormat("&nbsp;联系人: {0}", HtmlText(pageData.Contacter));
+                    }
+                    html.Append("           </td>");
+                    html.Append("       </tr>");
+                    html.Append("   </table>");
+
+                    ExportItemOverHandler(type);
+                }
+            }
+
+            return html.ToString();
+        }
+
+        public static string ExportHtml(Dictionary<SpiderType, ExportProcess> dic)
+        {
+            StringBuilder html = new StringBuilder();
+
+            html.Append("");
+            html.Append("<html>");
+            html.Append("    <head>");
+            html.Append("        <title>个人房源导出文件</title>");
+            html.Append("        <script>");
+            html.Append("            function showData(type) {");
+            html.Append("               var selectA;");
+            html.Append("               var selectDiv;");
+            html.Append("               var aRent = document.getElementById(\"a_Rent\");");
+            html.Append("               var divRent = document.getElementById(\"div_Rent\");");
+            html.Append("               var aSell = document.getElementById(\"a_Sell\");");
+            html.Append("               var divSell = document.getElementById(\"div_Sell\");");
+            html.Append("               var aToHire = document.getElementById(\"a_ToHire\");");
+            html.Append("               var divToHire = document.getElementById(\"div_ToHire\");");
+            html.Append("               var aToBuy = document.getElementById(\"a_ToBuy\");");
+            html.Append("               var divToBuy = document.getElementById(\"div_ToBuy\");");
+            html.Append("               setTypeControl(aRent, divRent, false);");
+            html.Append("               setTypeControl(aSell, divSell, false);");
+            html.Append("               setTypeControl(aToHire, divToHire, false);");
+            html.Append("               setTypeControl(aToBuy, divToBuy, false);");
+            html.Append("               switch (type) {");
+            html.Append("                   case \"rent\":");
+            html.Append("                       selectA = aRent;");
+            html.Append("                       selectDiv = divRent;");
+            html.Append("                       break;");
+            html.Append("                   case \"sell\":");
+            html.Append("                       selectA = aSell;");
+            html.Append("                       selectDiv = divSell;");
+            html.Append("                       break;");
+            html.Append("                   case \"tohire\":");
+            html.Append("                       selectA = aToHire;");
+            html.Append("                       selectDiv = divToHire;");
+            html.Append("                       break;");
+            html.Append("                   case \"tobuy\":");
+            html.Append("                       selectA = aToBuy;");
+            html.Append("                       selectDiv = divToBuy;");
+            html.Append("                       break;");
+            html.Append("               }");
+            html.Append("               setTypeControl(selectA, selectDiv, true);");
+            html.Append("           }");
+            html.Append("           function setTypeControl(a, div, select) {");
+            html.Append("               if (select) {");
+            html.Append("                   a.style.color = \"blue\";");
+            html.Append("                   a.style.fontWeight = \"bold\";");
+            html.Append("                   a.style.fontSize = \"16px\";");
+            html.Append("                   div.style.display = \"block\";");
+            html.Append("               }");
+            html.Append("               else {");
+            html.Append("                   a.style.color = \"green\";");
+            html.Append("                   a.style.fontWeight = \"normal\";");
+            html.Append("                   a.style.fontSize = \"13px\";");
+            html.Append("                   div.style.display = \"none\";");
+            html.Append("               }");
+            html.Append("           }");
+            html.Append("       </script>");
+            html.Append("   </head>");
+            html.Append("   <body>");
+            html.Append("       <div id=\"container\">");
+            html.Append("           <div style=\"margin-left: 10px;\">");
+            html.Append("               <a id=\"a_Rent\" onclick=\"showData('rent')\" href=\"#\" style=\"margin-left: 10px; font-weight: bold; color: Blue; font-size: 16px;\">出租[" + GetSpiderTypeCount(SpiderType.RentingHouse, dic) + "]</a>");
+            html.Append("               <a id=\"a_Sell\" onclick=\"showData('sell')\" href=\"#\" style=\"margin-left: 10px; font-weight: normal; color: Green; font-size: 13px;\">出售[" + GetSpiderTypeCount(SpiderType.SaleHouse, dic) + "]</a>");
+            html.Append("               <a id=\"a_ToHire\" onclick=\"showData('tohire')\" href=\"#\" style=\"margin-left: 10px; font-weight: normal; color: Green; font-size: 13px;\">求租[" + GetSpiderTypeCount(SpiderType.ToRentHouse, dic) + "]</a>");
+            html.Append("               <a id=\"a_ToBuy\" onclick=\"showData('tobuy')\" href=\"#\" style=\"margin-left: 10px; font-weight: normal; color: Green; font-size: 13px;\">求购[" + GetSpiderTypeCount(SpiderType.ToBuyHouse, dic) + "]</a>");
+            html.Append("           </div>");
+            html.Append("           <!-- 数据显示 -->");
+            html.Append("           <div style=\"clear: both\">");
+            html.Append("               <div style=\"margin-top: 20px; margin-left: 10px; font-size: 12px\" id=\"data\">");
+            html.Append("                   <div id=\"div_Rent\" style=\"display: block\">");
+            html.Append(GetDataHtml(SpiderType.RentingHouse, dic));
+            html.Append("                   </div>");
+            html.Append("                   <div id=\"div_Sell\" style=\"display: none\">");
+            html.Append(GetDataHtml(SpiderType.SaleHouse, dic));
+            html.Append("                   </div>");
+            html.Append("                   <div id=\"div_ToHire\" style=\"display: none\">");
+            html.Append(GetDataHtml(SpiderType.ToRentHouse, dic));
+            html.Append("                   </div>");
+            html.Append("                   <div id=\"div_ToBuy\" style=\"display: none\">");
+            html.Append(GetDataHtml(SpiderType.ToBuyHouse, dic));
+            html.Append("                   </div>");
+            html.Append("               </div>");
+            html.Append("           </div>");
+            html.Append("       </div>");
+            html.Append("   </body>");
+            html.Append("</html>");
+
+            return html.ToString();
+        }
+    }
+}
