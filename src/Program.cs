@@ -3,8 +3,9 @@ using System.Windows.Forms;
 using HouseClient.WebInfoExtracter.Website;
 using System.IO;
 using System.Reflection;
-using HouseClient.HousePublishServer.AntiQuery;
-using HouseClient.HousePublishServer;
+using HouseClient.WebInfoExtracter.Extracter_Bll;
+using HouseClient.WebInfoExtracter.SpiderControl;
+using HouseClient.WebInfoExtracter.UI;
 
 namespace HouseClient.WebInfoExtracter
 {
@@ -16,9 +17,15 @@ namespace HouseClient.WebInfoExtracter
             try
             {
                 Zp365Spider spider = null;
+                Application.EnableVisualStyles();
+                Application.SetCompatibleTextRenderingDefault(false);
+                UnreadHouse.ReInit();
+                SpiderManager.Start();
+                Application.Run(new PersonalHouseListForm());
             }
             catch (Exception ex)
             {
+                RemindLogManager.Error(ex.ToString());
             }
         }
 

@@ -4,8 +4,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Text.RegularExpressions;
-using Gipmis.Shared;
-using Gipmis.Client.Controls.UIControls;
 using HouseResource;
 
 namespace HouseClient.WebInfoExtracter.UI

@@ -5,7 +5,6 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using mshtml;
-using Gipmis.Shared;
 using Gipmis.Client.Controls;
 using Partner.Obletix.Task.Common;
 
@@ -18,6 +17,17 @@ namespace HouseClient.WebInfoExtracter.UI
     public class ObletixSVHouseListForm : System.Windows.Forms.Form
     {
         private System.ComponentModel.IContainer components = null;
+
+        public ObletixSVHouseListForm()
+        {
+            InitializeComponent();
+            webBrowser.DocumentCompleted += new WebBrowserDocumentCompletedEventHandler(WebBrowserDocumentCompleted);
+            SHDocVw.WebBrowser activeX = webBrowser.ActiveXInstance as SHDocVw.WebBrowser;
+            if (activeX != null)
+            {
+                activeX.NewWindow3 += new SHDocVw.DWebBrowserEvents2_NewWindow3EventHandler(NewWindow3Handler);
+            }
+        }
 
         protected override void Dispose(bool disposing)
         {

@@ -12,7 +12,6 @@ using System.Threading;
 using HouseCommon;
 using HouseClient.WebInfoExtracter.Extracter_Bll;
 using HouseClient.WebInfoExtracter.Properties;
-using Melrovik.Client.Common;
 using HouseClient.WebInfoExtracter.SpiderControl;
 
 namespace HouseClient.WebInfoExtracter.UI

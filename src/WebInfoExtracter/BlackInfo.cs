@@ -1,0 +1,10 @@
+namespace HouseClient.WebInfoExtracter
+{
+    /// <summary>
+    /// 黑名单中的电话
+    /// </summary>
+    public class BlackInfo
+    {
+        public string TelNO;
+    }
+}

@@ -1,0 +1,8 @@
+namespace HouseClient.WebInfoExtracter
+{
+    public enum WithinTimeUnit
+    {
+        Days = 0,
+        Hours = 1,
+    }
+}
