@@ -126,9 +126,7 @@ namespace HouseClient.WebInfoExtracter.UI
                         sfd.Filter = "黑名单列表|*.blist";
                         if (sfd.ShowDialog() == DialogResult.OK)
                         {
-                            // The second argument opens the file in append mode. Exporting to an
-                            // existing file adds lines after its old content.
-                            using (StreamWriter writer = new StreamWriter(sfd.FileName, true, Encoding.UTF8))
+                            using (StreamWriter writer = new StreamWriter(sfd.FileName, false, Encoding.UTF8))
                             {
                                 foreach (BlackInfo info in dic.Values)
                                 {

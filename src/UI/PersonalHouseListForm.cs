@@ -1863,13 +1863,13 @@ namespace HouseClient.WebInfoExtracter.UI
             RemindHouseInfo pageData = null;
             if (_currPageHouseDic.TryGetValue(houseId, out pageData))
             {
-                pageData.IsRead = true;
                 WaitCrawlInfopage.HasRead(pageData);
                 DataAccess.MarkPageAsReadByHouseId(pageData);
                 if (pageData.IsRead == false)
                 {
                     UnreadHouse.Reduction(pageData.ListpagerKey.SpiderType);
                 }
+                pageData.IsRead = true;
             }
         }
 

@@ -5,9 +5,6 @@ using System.Net;
 using System.Threading;
 using HouseClient.WebInfoExtracter;
 using HouseClient.WebInfoExtracter.Extracter_Bll;
-using Xunit;
-
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace WebInfoExtracter.Tests
 {
@@ -31,6 +28,18 @@ namespace WebInfoExtracter.Tests
             BlackList.Sync();
             UnreadHouse.SetUnreadCountAct = null;
             UnreadHouse.ReInit();
+        }
+
+        /// <summary>
+        /// Stores a detailed zp365 listing.
+        /// </summary>
+        public static RemindHouseInfo AddHouse(SpiderType type, string title, DateTime publishTime, bool isRead = false, double price = 0, double area = 0, string address = "")
+        {
+            RemindHouseInfo info = new RemindHouseInfo { PageURL = Site + "x/" + Guid.NewGuid().ToString("N"), Title = title, PublishTime = publishTime, IsRead = isRead, IsSimple = false, Price = price, Area = area, Address = address, ContacterTelNO = "13800000000" };
+            info.ListpagerKey.WebsiteKey = "zp365";
+            info.ListpagerKey.SpiderType = type;
+            DataAccess.AddHouseInfo(info);
+            return info;
         }
 
         /// <summary>
