@@ -25,12 +25,14 @@ namespace HouseClient.WebInfoExtracter
                     {
                         WebsiteSub sub = new WebsiteSub { SubKey = (string)subEle.Attribute("Key") };
                         sub.SubType = (HouseDataSubType)Enum.Parse(typeof(HouseDataSubType), (string)subEle.Attribute("SubType"));
-                        foreach (SpiderType spiderType in new[] { SpiderType.Rent, SpiderType.Sell, SpiderType.ToHire, SpiderType.ToBuy })
+                        // 属性名按类别的值排列(类别有别名, 不能用 ToString)
+                        string[] kinds = new string[] { "Rent", "Sell", "ToHire", "ToBuy" };
+                        for (int i = 0; i < kinds.Length; i++)
                         {
-                            string url = (string)subEle.Attribute(spiderType.ToString());
+                            string url = (string)subEle.Attribute(kinds[i]);
                             if (!string.IsNullOrEmpty(url))
                             {
-                                sub.ListUrls[spiderType] = url;
+                                sub.ListUrls[(SpiderType)i] = url;
                             }
                         }
                         web.SubList.Add(sub);
