@@ -22,10 +22,15 @@ namespace HouseClient.WebInfoExtracter.UI
         {
             InitializeComponent();
             webBrowser.DocumentCompleted += new WebBrowserDocumentCompletedEventHandler(WebBrowserDocumentCompleted);
-            SHDocVw.WebBrowser activeX = webBrowser.ActiveXInstance as SHDocVw.WebBrowser;
-            if (activeX != null)
+            try
             {
+                // Internet Explorer's ActiveX browser raises NewWindow3; Mono's WebBrowser has none.
+                SHDocVw.WebBrowser activeX = (SHDocVw.WebBrowser)webBrowser.ActiveXInstance;
                 activeX.NewWindow3 += new SHDocVw.DWebBrowserEvents2_NewWindow3EventHandler(NewWindow3Handler);
+            }
+            catch (Exception ex)
+            {
+                RemindLogManager.Error("NewWindow3 error.", ex);
             }
         }
 
