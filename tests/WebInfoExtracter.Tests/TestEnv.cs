@@ -1,10 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Threading;
 using HouseClient.WebInfoExtracter;
 using HouseClient.WebInfoExtracter.Extracter_Bll;
+using HouseClient.WebInfoExtracter.SpiderControl;
 
 namespace WebInfoExtracter.Tests
 {
@@ -28,6 +30,7 @@ namespace WebInfoExtracter.Tests
             BlackList.Sync();
             UnreadHouse.SetUnreadCountAct = null;
             UnreadHouse.ReInit();
+            SpiderManager.ListPages = new List<ListPage>();
         }
 
         /// <summary>
