@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using HouseClient.WebInfoExtracter;
 using HouseClient.WebInfoExtracter.SpiderControl;
 using HouseClient.WebInfoExtracter.UI.HouseList;
@@ -96,6 +98,32 @@ namespace WebInfoExtracter.Tests
             Assert.False(refreshed.IsRead);
             Assert.Equal(DateTime.Today.AddHours(8).AddMinutes(50), refreshed.PublishTime);
             Assert.DoesNotContain(Stored(SpiderType.Rent), h => h.PageURL.EndsWith("1001.html"));
+        }
+
+        [Fact]
+        public void Start_CollectsTheSelectedListPagesInTheBackground()
+        {
+            ExtracterConfig.Save();
+            BlackList.Add("13700000000");
+            using (Process program = Process.Start(new ProcessStartInfo("mono", "\"" + typeof(DataAccess).Assembly.Location + "\"") { UseShellExecute = false }))
+            {
+                try
+                {
+                    for (int i = 0; i < 300 && Stored(SpiderType.Rent).Concat(Stored(SpiderType.Sell)).Count(h => !h.IsSimple) < 4; i++)
+                    {
+                        Thread.Sleep(100);
+                    }
+                }
+                finally
+                {
+                    program.Kill();
+                    program.WaitForExit();
+                }
+            }
+
+            Assert.Equal(new[] { TestEnv.Site + "rent/1001.html", TestEnv.Site + "rent/1002.html" }, Stored(SpiderType.Rent).Where(h => !h.IsSimple).Select(h => h.PageURL));
+            Assert.Equal(2, Stored(SpiderType.Sell).Count(h => !h.IsSimple));
+            Assert.DoesNotContain("SpiderManager", File.ReadAllText(RemindLogManager.LogPath));
         }
     }
 }

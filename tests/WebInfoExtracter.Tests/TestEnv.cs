@@ -22,6 +22,7 @@ namespace WebInfoExtracter.Tests
         public static void Reset()
         {
             DataAccess.ReCreateDB();
+            File.WriteAllText(RemindLogManager.LogPath, string.Empty);
             if (File.Exists(ExtracterConfig.ConfigPath))
             {
                 File.Delete(ExtracterConfig.ConfigPath);
