@@ -96,9 +96,10 @@ namespace HouseClient.WebInfoExtracter.SpiderControl
                 {
                     int i = site.LastIndexOf('-');
                     int kind = i < 0 ? -1 : Array.IndexOf(_kindKeys, site.Substring(i + 1));
+                    string subKey = site.Substring(0, Math.Max(i, 0));
                     foreach (Website.Website web in WebsiteConfig.UserAreaWebsiteList)
                     {
-                        WebsiteSub sub = web.SubList.Find(item => item.SubKey == site.Substring(0, Math.Max(i, 0)));
+                        WebsiteSub sub = web.SubList.Find(item => item.SubKey == subKey);
                         if (kind >= 0 && sub != null && sub.HasType((SpiderType)kind))
                         {
                             string url = sub.ListUrls[(SpiderType)kind];
