@@ -613,7 +613,22 @@ namespace HouseClient.WebInfoExtracter.UI
                         _wb_HouseList = CreateWebBrowser();
                         _wb_HouseList.DocumentCompleted += new WebBrowserDocumentCompletedEventHandler((object sender, WebBrowserDocumentCompletedEventArgs e) =>
                         {
-                            LoadData1();
+                            try
+                            {
+                                LoadData1();
+                            }
+                            catch
+                            {
+                                // 此时已在LoadData的catch之外: LoadData1已记录错误, 这里同样显示修复按钮
+                                try
+                                {
+                                    _wb_HouseList.Document.Body.InnerHtml = "房源采集时发生错误请联系客服(QQ: 100000001). 您也可以点击<input type=\"button\" name=\"but_DeleteDB\" value=\"修复\" />重新采集.";
+                                    _wb_HouseList.Document.GetElementById("but_DeleteDB").Click += new HtmlElementEventHandler(DeleteDb_Click);
+                                }
+                                catch
+                                {
+                                }
+                            }
                         });
                     }
                     else
@@ -1894,8 +1909,8 @@ namespace HouseClient.WebInfoExtracter.UI
                             strBuilder.Append("<div style=\"margin-left: 3px; margin-top: 3px;\" ");
                             strBuilder.Append("   onmouseover=\"this.style.backgroundColor='#d2ffa6'\" ");
                             strBuilder.Append("   onmouseout=\"this.style.backgroundColor=''\" ");
-                            strBuilder.Append("   onclick=\"searchForShortcutofkeywords('" + item + "')\" >");
-                            strBuilder.Append(item);
+                            strBuilder.Append("   onclick=\"searchForShortcutofkeywords('" + HtmlEncode(System.Web.HttpUtility.JavaScriptStringEncode(item)) + "')\" >");
+                            strBuilder.Append(HtmlEncode(item));
                             strBuilder.Append("</div>");
                         }
                         _divShortcutOfKeywordsHE.InnerHtml = strBuilder.ToString();
@@ -2023,7 +2038,7 @@ namespace HouseClient.WebInfoExtracter.UI
         /// <param name="data"></param>
         private void GetNewHouseDataHandler(RemindHouseInfo data)
         {
-            _newHouseDataCount++;
+            Interlocked.Increment(ref _newHouseDataCount);
             UnreadHouse.Plus(data.ListpagerKey.SpiderType);
 
             if (_wb_HouseList == null)
