@@ -133,9 +133,9 @@ namespace HouseClient.WebInfoExtracter.UI
                                     writer.WriteLine(info.TelNO);
                                 }
                             }
+                            MessageBox.Show("已导出.");
                         }
                     }
-                    MessageBox.Show("已导出.");
                 }
                 else
                 {

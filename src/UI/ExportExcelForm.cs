@@ -505,8 +505,9 @@ namespace HouseClient.WebInfoExtracter.UI
             {
                 // The open-folder button is disabled from submit until a successful finish. While
                 // it is disabled, closing asks the user and stops the export. It also stays
-                // disabled after a failed export, so closing then still asks.
-                if (!this.but_OpenFileDirectory.Enabled)
+                // disabled after a failed export, so closing then still asks. Before submit its
+                // panel is disabled, and closing does not ask.
+                if (this.panel_2.Enabled && !this.but_OpenFileDirectory.Enabled)
                 {
                     if (DialogResult.OK == MessageBox.Show("您确定要[取消]吗?", "确认取消", MessageBoxButtons.OKCancel))
                     {

@@ -132,7 +132,7 @@ namespace HouseClient.WebInfoExtracter.UI
 		/// </summary>
 		public void SetSortColIndex(int colIndex, bool simulateClickToChangeSortOrder)
 		{
-			if (colIndex < 0 && colIndex >= colTypes.Count)
+			if (colIndex < 0 || colIndex >= colTypes.Count)
 				throw new ArgumentException("Invalid column : " + colIndex);
 
 			if (simulateClickToChangeSortOrder)

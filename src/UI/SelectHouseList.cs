@@ -105,6 +105,10 @@ namespace HouseClient.WebInfoExtracter.UI
             subType = (int)type;
             List<WebSiteUrl> listSite = WebSiteManager.Instance.QueryWebSiteUrl(siteType);
 
+            foreach (Control oldBox in scrollPanel.Controls.Cast<Control>().ToList())
+            {
+                oldBox.Dispose();
+            }
             scrollPanel.Controls.Clear();
             int column = 0;
             int row = 0;
@@ -136,8 +140,9 @@ namespace HouseClient.WebInfoExtracter.UI
                         }
                     }
                     box.Click += new EventHandler(box_Click);
-                    // Click has already set _currentItem before the double-click confirms.
-                    box.DoubleClick += new EventHandler(btnOk_Click);
+                    // Click has already set _currentItem before the double-click confirms. A radio
+                    // button raises no DoubleClick, only a second MouseDown with Clicks == 2.
+                    box.MouseDown += new MouseEventHandler((object sender, MouseEventArgs e) => { if (e.Clicks == 2) btnOk_Click(sender, e); });
                     // Wraps after every second item, so items go to (row 0, left 5), (row 0, left
                     // 174), (row 1, left 5) and so on, 25 pixels per row.
                     if (column > 0 && column % 2 == 0)
