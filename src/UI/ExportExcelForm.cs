@@ -442,19 +442,19 @@ namespace HouseClient.WebInfoExtracter.UI
             // If no box is checked, the list is empty and is passed on as it is.
             if (this.cbox_Rent.Checked)
             {
-                list.Add(SpiderType.SpiderRent);
+                list.Add(SpiderType.Rent);
             }
             if (this.cbox_Sell.Checked)
             {
-                list.Add(SpiderType.SpiderSell);
+                list.Add(SpiderType.Sell);
             }
             if (this.cbox_ToHire.Checked)
             {
-                list.Add(SpiderType.SpiderToHire);
+                list.Add(SpiderType.ToHire);
             }
             if (this.cbox_ToBuy.Checked)
             {
-                list.Add(SpiderType.SpiderToBuy);
+                list.Add(SpiderType.ToBuy);
             }
             return list;
         }
@@ -571,22 +571,22 @@ namespace HouseClient.WebInfoExtracter.UI
                     string format = string.Empty;
                     switch (spiderType)
                     {
-                        case SpiderType.SpiderRent:
+                        case SpiderType.Rent:
                             format = "出租：{0}/{1}";
                             lab = this.lab_Schedule_Rent;
                             break;
 
-                        case SpiderType.SpiderSell:
+                        case SpiderType.Sell:
                             format = "出售：{0}/{1}";
                             lab = this.lab_Schedule_Sell;
                             break;
 
-                        case SpiderType.SpiderToHire:
+                        case SpiderType.ToHire:
                             format = "求租：{0}/{1}";
                             lab = this.lab_Schedule_ToHire;
                             break;
 
-                        case SpiderType.SpiderToBuy:
+                        case SpiderType.ToBuy:
                             format = "求购：{0}/{1}";
                             lab = this.lab_Schedule_ToBuy;
                             break;

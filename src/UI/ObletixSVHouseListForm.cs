@@ -327,19 +327,19 @@ namespace HouseClient.WebInfoExtracter.UI
                 List<string> list = new List<string>();
                 if (isRentChange)
                 {
-                    list.Add(GetSpiderTypeArgsName(SpiderType.RentArgs));
+                    list.Add(GetSpiderTypeArgsName(SpiderType.Rent));
                 }
                 if (isSellChange)
                 {
-                    list.Add(GetSpiderTypeArgsName(SpiderType.SellArgs));
+                    list.Add(GetSpiderTypeArgsName(SpiderType.Sell));
                 }
                 if (isToHireChange)
                 {
-                    list.Add(GetSpiderTypeArgsName(SpiderType.ToHireArgs));
+                    list.Add(GetSpiderTypeArgsName(SpiderType.ToHire));
                 }
                 if (isToBuyChange)
                 {
-                    list.Add(GetSpiderTypeArgsName(SpiderType.ToBuyArgs));
+                    list.Add(GetSpiderTypeArgsName(SpiderType.ToBuy));
                 }
 
                 foreach (var item in list)
@@ -387,16 +387,16 @@ namespace HouseClient.WebInfoExtracter.UI
 
             switch (spiderType)
             {
-                case SpiderType.RentArgs:
+                case SpiderType.Rent:
                     index = 0;
                     break;
-                case SpiderType.SellArgs:
+                case SpiderType.Sell:
                     index = 1;
                     break;
-                case SpiderType.ToHireArgs:
+                case SpiderType.ToHire:
                     index = 2;
                     break;
-                case SpiderType.ToBuyArgs:
+                case SpiderType.ToBuy:
                     index = 3;
                     break;
             }

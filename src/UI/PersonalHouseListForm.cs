@@ -1325,7 +1325,7 @@ namespace HouseClient.WebInfoExtracter.UI
                     spanIsReadHE.InnerHtml = "<font color=\"red\">已读</font>";
                     SetHasRead(pageData.HouseId);
 
-					HouseViewForm.Show(pageData.ListpagerKey.WebsiteKey, pageData.ListpagerKey.SpiderType == SpiderType.SecondHouse ? WebSiteType.NaturalDisplay : WebSiteType.ManualExtraction, pageData.PageURL, string.Empty, pageData.Title, 0);
+					HouseViewForm.Show(pageData.ListpagerKey.WebsiteKey, pageData.ListpagerKey.SpiderType == SpiderType.Sell ? WebSiteType.NaturalDisplay : WebSiteType.ManualExtraction, pageData.PageURL, string.Empty, pageData.Title, 0);
                 }
             }
             catch (Exception ex)
