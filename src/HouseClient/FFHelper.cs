@@ -10,7 +10,7 @@ namespace HouseClient
         /// <summary>
         /// 取 start 与 end 之间的字符串; end 为空时取到末尾
         /// </summary>
-        public static bool TrySubString1(string s, string start, string end, out string sub)
+        public static bool TrySubString(string s, string start, string end, out string sub)
         {
             sub = string.Empty;
             if (string.IsNullOrEmpty(s) || start == null)
@@ -50,7 +50,7 @@ namespace HouseClient
         /// <summary>
         /// 组合网址
         /// </summary>
-        public static string CombineUrl1(string host, string[] parts)
+        public static string CombineUrl(string host, string[] parts)
         {
             string url = (host ?? string.Empty).TrimEnd('/');
             foreach (string part in parts)

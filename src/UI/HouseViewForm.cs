@@ -56,7 +56,7 @@ namespace HouseClient.WebInfoExtracter.UI
                 // for DocumentCompleted to open. Any exception in this check falls through to a
                 // direct navigation.
                 string prefix = string.Empty;
-                if (FFHelper.TrySubString1(_viewUrl, ".", ".", out prefix))
+                if (FFHelper.TrySubString(_viewUrl, ".", ".", out prefix))
                 {
                     if (FFHelper.EqualsString(prefix, "0595qz") && FFHelper.ContainsString(_viewUrl, "info"))
                     {
@@ -104,7 +104,7 @@ namespace HouseClient.WebInfoExtracter.UI
         /// <summary>
         /// 释放内嵌的浏览控件
         /// </summary>
-        private void Dispose1()
+        private void DisposeBrowser()
         {
             try
             {
@@ -155,14 +155,14 @@ namespace HouseClient.WebInfoExtracter.UI
         {
             var viewForm = Create();
             Regex reg = null;
-            var obj1 = new HouseListStatusObject(viewForm, webSiteUrl);
+            var statusObject = new HouseListStatusObject(viewForm, webSiteUrl);
 
-            // obj1 is never null here. Only a missing CurrentUrl hides the capture controls. If
-            // the URL does not match the site pattern, the button stays visible but
+            // statusObject is never null here. Only a missing CurrentUrl hides the capture controls.
+            // If the URL does not match the site pattern, the button stays visible but
             // CaptureEventHandler stays null, so clicking it does nothing.
-            if (obj1 != null && obj1.CurrentUrl != null)
+            if (statusObject != null && statusObject.CurrentUrl != null)
             {
-                if (obj1.CurrentUrl.WebSite.CheckIsRightUrl(url, obj1.CurrentUrl.WebSiteType, ref reg))
+                if (statusObject.CurrentUrl.WebSite.CheckIsRightUrl(url, statusObject.CurrentUrl.WebSiteType, ref reg))
                 {
                     viewForm.CurrentReg = reg;
                     viewForm.CaptureEventHandler = (sender1, e1) =>
@@ -187,7 +187,7 @@ namespace HouseClient.WebInfoExtracter.UI
             }
 
             viewForm.Text = string.Format("{0} - 查看房源明细 - {1}", showType == 0 ? "个人房源" : "采集房源", title);
-            viewForm.Tag = obj1;
+            viewForm.Tag = statusObject;
             viewForm.ViewUrl = url;
             viewForm.CurUrl = parentUrl;
             viewForm.StartChangeBgColor(viewForm.label2, HouseHelper.GetColor(0xffe396));
@@ -219,15 +219,15 @@ namespace HouseClient.WebInfoExtracter.UI
         private static void Clear()
         {
             //清除已Dispose但还存在的对象
-            List<HouseViewForm> list1 = new List<HouseViewForm>();
-            foreach (var list2 in _List)
+            List<HouseViewForm> disposedForms = new List<HouseViewForm>();
+            foreach (var form in _List)
             {
-                if (list2.webBrowser == null)
+                if (form.webBrowser == null)
                 {
-                    list1.Add(list2);
+                    disposedForms.Add(form);
                 }
             }
-            foreach (var item in list1)
+            foreach (var item in disposedForms)
             {
                 _List.Remove(item);
             }
@@ -239,7 +239,7 @@ namespace HouseClient.WebInfoExtracter.UI
             // (num 0 < 2, then num 1 < 1 fails).
             for (num = 0; num < (_List.Count - _MaxCount); num++)
             {
-                _List[0].Dispose1();
+                _List[0].DisposeBrowser();
                 _List.RemoveAt(0);
             }
 
@@ -275,9 +275,9 @@ namespace HouseClient.WebInfoExtracter.UI
 
         private void HouseViewForm_FormClosing(object sender, FormClosingEventArgs e)
         {
-            // Dispose1 nulls webBrowser, and the Clear call below uses that to drop this form from
-            // _List. Close is cancelled and the window hidden.
-            Dispose1();
+            // DisposeBrowser nulls webBrowser, and the Clear call below uses that to drop this form
+            // from _List. Close is cancelled and the window hidden.
+            DisposeBrowser();
             e.Cancel = true;
             this.Hide();
 

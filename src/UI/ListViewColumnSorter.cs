@@ -192,9 +192,8 @@ namespace HouseClient.WebInfoExtracter.UI
 		/// <summary>
 		/// Ascending order puts empty or null first, then integers by value, then unparsable text
 		/// ordered as strings. For example, "abc", "10", "", "9" sorts to "", "9", "10", "abc".
-		/// parameter is the ignore-case flag.
 		/// </summary>
-		private static int IntegerCompare(string x, string y, bool parameter)
+		private static int IntegerCompare(string x, string y, bool ignoreCase)
 		{
 			if (string.IsNullOrEmpty(x))
 			{
@@ -212,7 +211,7 @@ namespace HouseClient.WebInfoExtracter.UI
 			if (!parseX)
 			{
 				if (!parseY)
-					return string.Compare(x, y, parameter);
+					return string.Compare(x, y, ignoreCase);
 				else
 					return 1;
 			}

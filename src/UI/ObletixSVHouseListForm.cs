@@ -99,7 +99,7 @@ namespace HouseClient.WebInfoExtracter.UI
                 // Builds "default.aspx?city=<province>-<city>" on the server host. For example,
                 // province key P and city key C give "default.aspx?city=P-C".
                 string cityKey = string.Format("{0}-{1}", PSVManager.ClientInfo.Region.Province.Key, PSVManager.ClientInfo.Region.City.Key);
-                string url = FFHelper.CombineUrl1(PSVManager.Host.ServerHost,
+                string url = FFHelper.CombineUrl(PSVManager.Host.ServerHost,
                     new string[]{
                         string.Format("default.aspx?city={0}",cityKey)
                     });
@@ -260,7 +260,7 @@ namespace HouseClient.WebInfoExtracter.UI
                     string tmpHouseId = string.Empty;
                     // Only rows whose id is "tr_hd_" followed by an integer are checked. Each
                     // lookup has its own guard, so one failing row does not stop the rest.
-                    if (FFHelper.TrySubString1(item.Id, "tr_hd_", "", out tmpHouseId) && int.TryParse(tmpHouseId, out houseId))
+                    if (FFHelper.TrySubString(item.Id, "tr_hd_", "", out tmpHouseId) && int.TryParse(tmpHouseId, out houseId))
                     {
                         try
                         {

@@ -615,11 +615,11 @@ namespace HouseClient.WebInfoExtracter.UI
                         {
                             try
                             {
-                                LoadData1();
+                                LoadDataToBrowser();
                             }
                             catch
                             {
-                                // 此时已在LoadData的catch之外: LoadData1已记录错误, 这里同样显示修复按钮
+                                // 此时已在LoadData的catch之外: LoadDataToBrowser已记录错误, 这里同样显示修复按钮
                                 try
                                 {
                                     _wb_HouseList.Document.Body.InnerHtml = "房源采集时发生错误请联系客服(QQ: 100000001). 您也可以点击<input type=\"button\" name=\"but_DeleteDB\" value=\"修复\" />重新采集.";
@@ -633,7 +633,7 @@ namespace HouseClient.WebInfoExtracter.UI
                     }
                     else
                     {
-                        LoadData1();
+                        LoadDataToBrowser();
                     }
                 }));
             }
@@ -659,7 +659,7 @@ namespace HouseClient.WebInfoExtracter.UI
         /// <summary>
         /// 加载数据
         /// </summary>
-        private void LoadData1()
+        private void LoadDataToBrowser()
         {
             try
             {
@@ -738,7 +738,7 @@ namespace HouseClient.WebInfoExtracter.UI
             strBuilder.Append("                           (");
             strBuilder.Append("                           <input type=\"radio\" name=\"radio_RefreshNewHouseType\" id=\"radio_RefreshNewHouseType_1\" value=\"1\" " + (ExtracterConfig.IsAutRefForGetNewHouse ? "checked" : "") + " />" + _autRefOfNewCount + "条后自动刷新 ");
             strBuilder.Append("                           <input type=\"radio\" name=\"radio_RefreshNewHouseType\" id=\"radio_RefreshNewHouseType_0\" value=\"0\" " + (ExtracterConfig.IsAutRefForGetNewHouse ? "" : "checked") + "/>手动刷新");
-            strBuilder.Append("                           <a id=\"a_RefreshNewHouse\" style=\"" + _newhuosecount_a(!ExtracterConfig.IsAutRefForGetNewHouse) + "\" > 立即刷新</a>");
+            strBuilder.Append("                           <a id=\"a_RefreshNewHouse\" style=\"" + RefreshNewHouseStyle(!ExtracterConfig.IsAutRefForGetNewHouse) + "\" > 立即刷新</a>");
             strBuilder.Append("                           )");
             strBuilder.Append("                       </div>");
             strBuilder.Append("                  </div>");
@@ -1639,7 +1639,7 @@ namespace HouseClient.WebInfoExtracter.UI
                 int val = int.Parse(radioHE.GetAttribute("value"));
 
                 bool isAutRef = val == 1;
-                _aRefreshNewHouseHE.Style = _newhuosecount_a(!isAutRef);
+                _aRefreshNewHouseHE.Style = RefreshNewHouseStyle(!isAutRef);
 
                 ExtracterConfig.IsAutRefForGetNewHouse = isAutRef;
                 ExtracterConfig.Save();
@@ -2194,7 +2194,7 @@ namespace HouseClient.WebInfoExtracter.UI
             return strTime;
         }
 
-        private string _newhuosecount_a(bool show)
+        private string RefreshNewHouseStyle(bool show)
         {
             show = true;
             string none = @"margin-top:10px;white-space:nowrap;color:#0041D9;cursor:pointer;display:none";

@@ -163,24 +163,24 @@ namespace HouseClient.WebInfoExtracter.UI
             RadioButton box = sender as RadioButton;
             _currentItem = (box.Tag as WebSiteUrl);
 
-            string URl = null;
+            string siteKey = null;
             if (!String.IsNullOrEmpty(this._currentItem.Key))
             {
-                URl = this._currentItem.Key;
+                siteKey = this._currentItem.Key;
             }
             else
             {
-                URl = this._currentItem.WebSite.EnName;
+                siteKey = this._currentItem.WebSite.EnName;
             }
 
             // Sell and rent each remember their own last site.
             if (rbHouseTypeSell.Checked)
             {
-                PostEnableSiteManage.Instance.LastSellSite = URl;
+                PostEnableSiteManage.Instance.LastSellSite = siteKey;
             }
             else
             {
-                PostEnableSiteManage.Instance.LastRentSite = URl;
+                PostEnableSiteManage.Instance.LastRentSite = siteKey;
             }
         }
 
