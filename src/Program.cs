@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Forms;
-using HouseClient.WebInfoExtracter.Website;
 using System.IO;
 using System.Reflection;
 using HouseClient.WebInfoExtracter.Extracter_Bll;
@@ -16,7 +15,6 @@ namespace HouseClient.WebInfoExtracter
         {
             try
             {
-                Zp365Spider spider = null;
                 Application.EnableVisualStyles();
                 Application.SetCompatibleTextRenderingDefault(false);
                 UnreadHouse.ReInit();

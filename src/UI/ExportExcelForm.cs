@@ -183,7 +183,7 @@ namespace HouseClient.WebInfoExtracter.UI
             this.but_Cancel.Hint = "";
             this.but_Cancel.Location = new Point(338, 279);
             this.but_Cancel.Name = "but_Cancel";
-            this.but_Cancel.Scheme = default(ButtonXP.Schemes);
+            this.but_Cancel.Scheme = ButtonXP.Schemes.Blue;
             this.but_Cancel.Size = new Size(63, 21);
             this.but_Cancel.TabIndex = 20;
             this.but_Cancel.Text = "取消";
@@ -195,7 +195,7 @@ namespace HouseClient.WebInfoExtracter.UI
             this.but_Submit.Hint = "";
             this.but_Submit.Location = new Point(253, 279);
             this.but_Submit.Name = "but_Submit";
-            this.but_Submit.Scheme = default(ButtonXP.Schemes);
+            this.but_Submit.Scheme = ButtonXP.Schemes.Blue;
             this.but_Submit.Size = new Size(63, 21);
             this.but_Submit.TabIndex = 19;
             this.but_Submit.Text = "确定";
@@ -235,7 +235,7 @@ namespace HouseClient.WebInfoExtracter.UI
             this.but_SelectSaveDirectory.Hint = "";
             this.but_SelectSaveDirectory.Location = new Point(127, 79);
             this.but_SelectSaveDirectory.Name = "but_SelectSaveDirectory";
-            this.but_SelectSaveDirectory.Scheme = default(ButtonXP.Schemes);
+            this.but_SelectSaveDirectory.Scheme = ButtonXP.Schemes.Blue;
             this.but_SelectSaveDirectory.Size = new Size(78, 21);
             this.but_SelectSaveDirectory.TabIndex = 24;
             this.but_SelectSaveDirectory.Text = "选择目录";
@@ -264,7 +264,7 @@ namespace HouseClient.WebInfoExtracter.UI
             this.but_OpenFileDirectory.Hint = "";
             this.but_OpenFileDirectory.Location = new Point(56, 73);
             this.but_OpenFileDirectory.Name = "but_OpenFileDirectory";
-            this.but_OpenFileDirectory.Scheme = default(ButtonXP.Schemes);
+            this.but_OpenFileDirectory.Scheme = ButtonXP.Schemes.Blue;
             this.but_OpenFileDirectory.Size = new Size(127, 21);
             this.but_OpenFileDirectory.TabIndex = 25;
             this.but_OpenFileDirectory.Text = "打开文件存放目录";
@@ -566,7 +566,6 @@ namespace HouseClient.WebInfoExtracter.UI
                 // it is done.
                 lock (this._lockOutputMsg)
                 {
-                    MethodInvoker d = null;
                     Label lab = null;
                     string format = string.Empty;
                     switch (spiderType)
@@ -594,11 +593,7 @@ namespace HouseClient.WebInfoExtracter.UI
                     // A type with no matching label is ignored.
                     if (lab != null)
                     {
-                        if (d == null)
-                        {
-                            d = () => lab.Text = string.Format(format, overCount, allCount);
-                        }
-                        lab.Invoke(d);
+                        lab.Invoke(new MethodInvoker(() => lab.Text = string.Format(format, overCount, allCount)));
                     }
                 }
             }

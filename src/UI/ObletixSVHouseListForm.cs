@@ -176,7 +176,6 @@ namespace HouseClient.WebInfoExtracter.UI
                         string houseId = item.GetAttribute("houseid");
                         int ihouseId = 0;
                         int.TryParse(houseId, out ihouseId);
-                        string websiteType = item.GetAttribute("websitetype");
                         WebSiteType webSiteType = WebSiteType.Personal;
 
                         // Always opened as a personal listing (WebSiteType.Personal, showType 0).

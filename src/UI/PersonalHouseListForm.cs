@@ -1074,7 +1074,7 @@ namespace HouseClient.WebInfoExtracter.UI
                 {
                     case "HouseOfSpiderTypeArgs":
                         {
-                            a.Click += new HtmlElementEventHandler(new HtmlElementEventHandler(HouseOfSpiderTypeArgs_Click));
+                            a.Click += new HtmlElementEventHandler(HouseOfSpiderTypeArgs_Click);
                             break;
                         }
                     case "HouseOfSellPriceArgs":
@@ -1088,32 +1088,32 @@ namespace HouseClient.WebInfoExtracter.UI
                     case "HouseOfFloorArgs":
                     case "HouseOfWebsiteArgs":
                         {
-                            a.Click += new HtmlElementEventHandler(new HtmlElementEventHandler(HouseArgs_Click));
+                            a.Click += new HtmlElementEventHandler(HouseArgs_Click);
                             break;
                         }
                     case "Pager":
                         {
-                            a.Click += new HtmlElementEventHandler(new HtmlElementEventHandler(Pager_Click));
+                            a.Click += new HtmlElementEventHandler(Pager_Click);
                             break;
                         }
                     case "SpiderConfig":
                         {
-                            a.Click += new HtmlElementEventHandler(new HtmlElementEventHandler(SpiderConfig_Click));
+                            a.Click += new HtmlElementEventHandler(SpiderConfig_Click);
                             break;
                         }
                     case "BlackListConfig":
                         {
-                            a.Click += new HtmlElementEventHandler(new HtmlElementEventHandler(BlackListConfig_Click));
+                            a.Click += new HtmlElementEventHandler(BlackListConfig_Click);
                             break;
                         }
                     case "ExportData":
                         {
-                            a.Click += new HtmlElementEventHandler(new HtmlElementEventHandler(ExportData_Click));
+                            a.Click += new HtmlElementEventHandler(ExportData_Click);
                             break;
                         }
                     case "Monitor":
                         {
-                            a.Click += new HtmlElementEventHandler(new HtmlElementEventHandler(Monitor_Click));
+                            a.Click += new HtmlElementEventHandler(Monitor_Click);
                             break;
                         }
                 }
@@ -1140,7 +1140,7 @@ namespace HouseClient.WebInfoExtracter.UI
                     case "HouseOfAreaArgs":
                     case "HouseOfFloorArgs":
                         {
-                            input.Click += new HtmlElementEventHandler(new HtmlElementEventHandler(HouseArgsOfCustom_Click));
+                            input.Click += new HtmlElementEventHandler(HouseArgsOfCustom_Click);
                             break;
                         }
                 }
@@ -1150,13 +1150,13 @@ namespace HouseClient.WebInfoExtracter.UI
 
 
 
-            this._wb_HouseList.Document.GetElementById("but_Search").Click += new HtmlElementEventHandler(new HtmlElementEventHandler(ButSearch_Click));
+            this._wb_HouseList.Document.GetElementById("but_Search").Click += new HtmlElementEventHandler(ButSearch_Click);
             this._aRefreshNewHouseHE.Click += new HtmlElementEventHandler(RefreshNewHouse_Click);
             this._wb_HouseList.Document.GetElementById("radio_RefreshNewHouseType_0").Click += new HtmlElementEventHandler(RefreshNewHouseType_Click);
             this._wb_HouseList.Document.GetElementById("radio_RefreshNewHouseType_1").Click += new HtmlElementEventHandler(RefreshNewHouseType_Click);
-            this._wb_HouseList.Document.GetElementById("cbox_SelectAll").Click += new HtmlElementEventHandler(new HtmlElementEventHandler(CheckboxSelectAll_Click));
-            this._wb_HouseList.Document.GetElementById("but_Delete").Click += new HtmlElementEventHandler(new HtmlElementEventHandler(ButDelete_Click));
-            this._wb_HouseList.Document.GetElementById("but_SetHasRead").Click += new HtmlElementEventHandler(new HtmlElementEventHandler(ButSetHasRead_Click));
+            this._wb_HouseList.Document.GetElementById("cbox_SelectAll").Click += new HtmlElementEventHandler(CheckboxSelectAll_Click);
+            this._wb_HouseList.Document.GetElementById("but_Delete").Click += new HtmlElementEventHandler(ButDelete_Click);
+            this._wb_HouseList.Document.GetElementById("but_SetHasRead").Click += new HtmlElementEventHandler(ButSetHasRead_Click);
 
             var wbContainer = this._wb_HouseList.Document.GetElementsByTagName("table");
             foreach (HtmlElement tableEle in wbContainer)
@@ -1182,12 +1182,12 @@ namespace HouseClient.WebInfoExtracter.UI
                 {
                     case "DeleteItme":
                         {
-                            ele.Click += new HtmlElementEventHandler(new HtmlElementEventHandler(DeleteItme_Click));
+                            ele.Click += new HtmlElementEventHandler(DeleteItme_Click);
                             break;
                         }
                     case "SetHasReadItem":
                         {
-                            ele.Click += new HtmlElementEventHandler(new HtmlElementEventHandler(SetHasReadItem_Click));
+                            ele.Click += new HtmlElementEventHandler(SetHasReadItem_Click);
                             break;
                         }
                 }
@@ -1201,12 +1201,12 @@ namespace HouseClient.WebInfoExtracter.UI
                 {
                     case "CheckAgent":
                         {
-                            ele.Click += new HtmlElementEventHandler(new HtmlElementEventHandler(CheckAgent_Click));
+                            ele.Click += new HtmlElementEventHandler(CheckAgent_Click);
                             break;
                         }
                     case "Title":
                         {
-                            ele.Click += new HtmlElementEventHandler(new HtmlElementEventHandler(Title_Click));
+                            ele.Click += new HtmlElementEventHandler(Title_Click);
                             break;
                         }
                 }
