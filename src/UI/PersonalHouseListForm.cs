@@ -646,8 +646,8 @@ namespace HouseClient.WebInfoExtracter.UI
                     this.Invoke(new MethodInvoker(() =>
                     {
                         _wb_HouseList.Document.Body.InnerHtml = "房源采集时发生错误请联系客服(QQ: 100000001). 您也可以点击<input type=\"button\" name=\"but_DeleteDB\" value=\"修复\" />重新采集.";
-                        HtmlElement wbContainer = _wb_HouseList.Document.GetElementById("but_DeleteDB");
-                        wbContainer.Click += new HtmlElementEventHandler(DeleteDb_Click);
+                        HtmlElement butDeleteDbHE = _wb_HouseList.Document.GetElementById("but_DeleteDB");
+                        butDeleteDbHE.Click += new HtmlElementEventHandler(DeleteDb_Click);
                     }));
                 }
                 catch
@@ -1158,8 +1158,8 @@ namespace HouseClient.WebInfoExtracter.UI
             this._wb_HouseList.Document.GetElementById("but_Delete").Click += new HtmlElementEventHandler(ButDelete_Click);
             this._wb_HouseList.Document.GetElementById("but_SetHasRead").Click += new HtmlElementEventHandler(ButSetHasRead_Click);
 
-            var wbContainer = this._wb_HouseList.Document.GetElementsByTagName("table");
-            foreach (HtmlElement tableEle in wbContainer)
+            var tableList = this._wb_HouseList.Document.GetElementsByTagName("table");
+            foreach (HtmlElement tableEle in tableList)
             {
                 if (FFHelper.ContainsString(tableEle.Id, "table_dataitem"))
                 {
@@ -1248,9 +1248,9 @@ namespace HouseClient.WebInfoExtracter.UI
         {
             try
             {
-                HtmlElement houseOfSpiderTypeArgsHE = sender as HtmlElement;
-                int index = int.Parse(houseOfSpiderTypeArgsHE.GetAttribute("index"));
-                string name = houseOfSpiderTypeArgsHE.GetAttribute("name");
+                HtmlElement houseArgsHE = sender as HtmlElement;
+                int index = int.Parse(houseArgsHE.GetAttribute("index"));
+                string name = houseArgsHE.GetAttribute("name");
                 this._searchArgs.HouseArgs.SetIndex(name, index);
 
                 this.LoadData();
@@ -1265,8 +1265,8 @@ namespace HouseClient.WebInfoExtracter.UI
         {
             try
             {
-                HtmlElement houseOfSpiderTypeArgsHE = sender as HtmlElement;
-                string name = houseOfSpiderTypeArgsHE.GetAttribute("name");
+                HtmlElement houseArgsHE = sender as HtmlElement;
+                string name = houseArgsHE.GetAttribute("name");
                 string sValue = this._wb_HouseList.Document.GetElementById(HouseArgs.GetCustomSInputId(name)).GetAttribute("value");
                 string eValue = this._wb_HouseList.Document.GetElementById(HouseArgs.GetCustomEInputId(name)).GetAttribute("value");
 
